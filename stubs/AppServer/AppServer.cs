@@ -11,7 +11,7 @@ using KNmRprubBD.ServiceReference;
 namespace AppServer
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
-    public class AppServer : IKNmRprubWCF
+    public class Server : IKNmRprubWCF
     {
         string user;
         object company;
@@ -26,7 +26,7 @@ namespace AppServer
 
         public static ServiceHost Open(int port)
         {
-            var host = new ServiceHost(typeof(AppServer), new Uri("net.tcp://localhost:" + port));
+            var host = new ServiceHost(typeof(Server), new Uri("net.tcp://localhost:" + port));
             KnownTypesBehavior.Apply(host.AddServiceEndpoint(typeof(IKNmRprubWCF), new NetTcpBinding(SecurityMode.None), "IKNmRprubWCF"));
             host.Open();
             return host;
