@@ -176,7 +176,7 @@ public class KNmRprubTests : IDisposable
         var client = Login();
         Restart();
         object param = new object[] { "a" }, owner = null;
-        Assert.Equal(new object[] { "p", "q", "a" }, client.AS_GetRecords("p", -1, out var recs, 0, "q", ref param, ref owner));
+        Assert.Equal(new object[] { "p", "q", "a" }, client.AS_GetRecords("p", -1, out _, 0, "q", ref param, ref owner));
         Restart();
         Assert.Equal(1, client.EjecutarSQL(new object[] { "update a" }, out _, out _));
     }

@@ -88,9 +88,6 @@ class Client
                         Show("Params", data);
                         Show("OwnerData", owner);
                         break;
-                    default:
-                        Show("unknown member", w[0]);
-                        break;
                 }
             }
             catch (Exception ex)
