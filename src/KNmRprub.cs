@@ -19,8 +19,7 @@ namespace KNmRprubBD
     public class KNmRprub : IDataGateway, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every Set_Appserver call; the previous channel is dropped without being
-        /// closed.
+        /// Replaced on every Set_Appserver call; the previous channel is aborted.
         /// </summary>
         IKNmRprubWCF com;
         /// <summary>
@@ -630,6 +629,7 @@ namespace KNmRprubBD
             // Each call creates a new wrapper and channel; the contract needs a session, so
             // service session state starts fresh.
             var client = new ServiceWrapper<IKNmRprubWCF>(valueA, valueB);
+            if (com != null) ((IClientChannel)com).Abort();
             com = client.Channel;
 
         }
