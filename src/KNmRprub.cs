@@ -170,7 +170,7 @@ namespace KNmRprubBD
             {
                 // Timeouts here are not retried; the caller gets the inactivity message and must
                 // log in again.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace KNmRprubBD
         /// Fixed Spanish text shown for timeouts and, in several members, for connection loss
         /// instead of the exception message.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public object AS_GetProviderNames()
         {
             try
@@ -207,7 +207,7 @@ namespace KNmRprubBD
             catch (TimeoutException ex)
             {
                 
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -239,7 +239,7 @@ namespace KNmRprubBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -270,7 +270,7 @@ namespace KNmRprubBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -301,7 +301,7 @@ namespace KNmRprubBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -384,14 +384,14 @@ namespace KNmRprubBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
 
 
             }
             catch (TimeoutException ex)
             {
                 
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
                 
 
             }
@@ -418,12 +418,12 @@ namespace KNmRprubBD
             {
                 // Errors here and in the members below put two spaces between the type name and
                 // the text.
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -446,12 +446,12 @@ namespace KNmRprubBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
             }
             catch (Exception ex)
@@ -477,13 +477,13 @@ namespace KNmRprubBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 
 
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 
             }
             catch (Exception ex)
@@ -513,13 +513,13 @@ namespace KNmRprubBD
             catch (CommunicationException ex)
             {
           
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
 
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 
 
             }
@@ -547,12 +547,12 @@ namespace KNmRprubBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
 
             }
             catch (Exception ex)
