@@ -33,8 +33,8 @@ namespace KNmRprubBD
         /// Address values from the last Set_Appserver call, replayed by InicializaServer to rebuild
         /// the channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -84,21 +84,21 @@ namespace KNmRprubBD
             if (CommandText == null) CommandText = "";
             if (Params is DBNull) Params = "";
              
-             object[] pArrPrograma;
+             object[] pArrParams;
 
             // Anything that is not an object array, such as a single value or the empty string
             // from DBNull, is sent as a one-element array because the contract needs object[].
             if (!((Params is object[]) && !(Params is DBNull)))
             {
-                pArrPrograma = new object[1];
-                pArrPrograma[0] = Params;
+                pArrParams = new object[1];
+                pArrParams[0] = Params;
             }
-            else pArrPrograma = (object[])Params;
+            else pArrParams = (object[])Params;
 
 
             try
             {
-                var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrPrograma, ref OwnerData);
+                var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                 // Params is reset to an empty string, so the caller never gets back the array the
                 // service may have changed.
                 Params = "";
@@ -112,7 +112,7 @@ namespace KNmRprubBD
              catch (CommunicationException)
             {
                InicializaServer();
-               var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrPrograma, ref OwnerData);
+               var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                Params = "";
                return result;
 
@@ -121,7 +121,7 @@ namespace KNmRprubBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrPrograma, ref OwnerData);
+                var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                 Params = "";
                 return result;
                 
@@ -137,20 +137,20 @@ namespace KNmRprubBD
         
         public object AS_DataRequest(string ProviderName, object Data)
         {       
-            object[] pArrPrograma;
+            object[] pArrData;
 
             // Data must be DBNull or an object array; any other type fails the cast here, outside
             // the try, and reaches the caller as an InvalidCastException, not a COMException.
-            if (!(Data is DBNull)) pArrPrograma = (object[])Data;
+            if (!(Data is DBNull)) pArrData = (object[])Data;
             else
             {
-                pArrPrograma = new object[1];
-                pArrPrograma[0] = "";
+                pArrData = new object[1];
+                pArrData[0] = "";
             }
 
             try
             {
-                return com.AS_DataRequest(ProviderName, pArrPrograma);
+                return com.AS_DataRequest(ProviderName, pArrData);
 
             }
             catch (FaultException exFault)
@@ -161,7 +161,7 @@ namespace KNmRprubBD
              catch (CommunicationException)
             {
                InicializaServer();
-               return com.AS_DataRequest(ProviderName, pArrPrograma);
+               return com.AS_DataRequest(ProviderName, pArrData);
                
 
             }
@@ -614,7 +614,7 @@ namespace KNmRprubBD
         /// </summary>
         void InicializaServer()
         {             
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Called from inside catch blocks: a failure in this login, or in the retried call
             // after it, goes to the caller unconverted.
             if ((ProgramLogin(g_data_in, out g_data_out, out g_Txterror)) == 1)
@@ -623,8 +623,8 @@ namespace KNmRprubBD
        }        
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
 
             // Each call creates a new wrapper and channel; the contract needs a session, so
             // service session state starts fresh.

@@ -1,5 +1,5 @@
 // Stand-in for the maker's channel helper, which is served nowhere: a real WCF channel to the
-// application server at net.tcp://valueA:valueB/<T's name>.
+// application server at net.tcp://host:port/<T's name>.
 using System.ServiceModel;
 
 namespace KactusDiscovery
@@ -8,12 +8,10 @@ namespace KactusDiscovery
     {
         public T Channel { get; }
 
-        /// <param name="valueA">The server's host name.</param>
-        /// <param name="valueB">The server's TCP port.</param>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             KnownTypesBehavior.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
