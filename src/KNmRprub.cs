@@ -88,7 +88,7 @@ namespace KNmRprubBD
 
             // Anything that is not an object array, such as a single value or the empty string
             // from DBNull, is sent as a one-element array because the contract needs object[].
-            if (!((Params is object[]) && !(Params is DBNull)))
+            if (!(Params is object[]))
             {
                 pArrParams = new object[1];
                 pArrParams[0] = Params;
@@ -407,7 +407,7 @@ namespace KNmRprubBD
         {
             try
             {
-                return (com.BuscarFechaServidor());
+                return com.BuscarFechaServidor();
             }
             catch (FaultException exFault)
             {
@@ -464,9 +464,8 @@ namespace KNmRprubBD
         {
             try
             {
-                object[] paramIN = (object[])pArrPrograma;
                 object[] p_dataOut;
-                com.BuscarPathProgramaArreglo(paramIN, pStParams, pStTipUsua, pStCodUsua, out p_dataOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out p_dataOut);
                 pDataOUT = p_dataOut;
             }
             catch (FaultException exFault)
@@ -499,10 +498,7 @@ namespace KNmRprubBD
         {
             try
             {
-                object[] paramIN = (object[])pDataIN;                
-                int result = com.GenerarRMT(paramIN);                   
-               
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
             }
 
             catch (FaultException exFault)
@@ -535,8 +531,7 @@ namespace KNmRprubBD
         { 
             try
             {
-                object[] param = (object[])pDataIN;
-                com.AsignaEmpresa(param);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException exFault)
@@ -566,9 +561,8 @@ namespace KNmRprubBD
         {
             try
             {
-                object[] param = (object[])pDataIN;
                 object[] pArrError;
-                int response = com.EjecutarSQL(param, out pArrError, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out pArrError, out pStError);
                 pDataOUT = pArrError;
                 return response;
             }
@@ -584,18 +578,16 @@ namespace KNmRprubBD
                 // Retries the SQL once after reconnecting, which can run the same statement twice
                 // if the first call reached the server before the channel broke.
                 InicializaServer();
-                object[] param = (object[])pDataIN;
                 object[] pArrError;
-                int response = com.EjecutarSQL(param, out pArrError, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out pArrError, out pStError);
                 pDataOUT = pArrError;
                 return response;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] param = (object[])pDataIN;
                 object[] pArrError;
-                int response = com.EjecutarSQL(param, out pArrError, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out pArrError, out pStError);
                 pDataOUT = pArrError;
                 return response;
             }
@@ -617,7 +609,7 @@ namespace KNmRprubBD
             Set_Appserver(g_host, g_port);
             // Called from inside catch blocks: a failure in this login, or in the retried call
             // after it, goes to the caller unconverted.
-            if ((ProgramLogin(g_data_in, out g_data_out, out g_Txterror)) == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
 
        }        
